@@ -18,7 +18,7 @@ namespace SpectrumFileFormat
 
         public GenericContainer(int SectionID)
         {
-            m_SectionID = SectionID; ;
+            m_SectionID = SectionID;
         }
 
         private int m_SectionID;
