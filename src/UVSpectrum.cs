@@ -203,8 +203,8 @@ namespace SpectrumFileFormat
             vectorAxis.NumElements = brdr.ReadInt32();
             // MaxValue, MinValue, BaselineValueForAxisType and Spacing are read only to move past
             // them. The axis is not given these values.
-            double d = brdr.ReadDouble();
-            d = brdr.ReadDouble();
+            brdr.ReadDouble();
+            brdr.ReadDouble();
             vectorAxis.First = brdr.ReadDouble();
             vectorAxis.Last = brdr.ReadDouble();
             vectorAxis.AxisUnit = brdr.ReadInt32();
@@ -212,10 +212,10 @@ namespace SpectrumFileFormat
             vectorAxis.AxisLongTitle = brdr.ReadString();
             vectorAxis.AxisUnitTextLong = brdr.ReadString();
             vectorAxis.AxisUnitTextShort = brdr.ReadString();
-            d = brdr.ReadDouble();
+            brdr.ReadDouble();
             vectorAxis.NumPopulatedElements = brdr.ReadInt32();
             vectorAxis.PeaksUp = brdr.ReadBoolean();
-            d = brdr.ReadDouble(); 
+            brdr.ReadDouble();
             int iCountOfAncillaryIds = brdr.ReadInt32();
             // Both ancillary lists are cleared first, so a reload replaces the contents instead of
             // adding to them.
